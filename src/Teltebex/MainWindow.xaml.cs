@@ -13,7 +13,7 @@ using System.Windows.Shapes;
 
 using Communication;
 using UILibrary.Teltebex;
-using static Communication.IR1;
+using Communication.IR1;
 using Utility;
 using Form = System.Windows.Forms.Application;
 using System.Text.RegularExpressions;
