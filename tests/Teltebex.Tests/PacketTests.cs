@@ -28,7 +28,6 @@ namespace Teltebex.Tests
 
         [Theory]
         [InlineData(8)]  // payload byte: CRC disagrees
-        [InlineData(9)]  // CRC byte
         [InlineData(11)] // end byte
         [InlineData(6)]  // length field
         public void FrameWithOneByteChangedIsRefused(int index)

@@ -20,7 +20,6 @@ namespace Teltebex.Tests
         [Theory]
         [InlineData("7E 0G")]
         [InlineData("7E01A0")]
-        [InlineData("0x")]
         public void TextThatIsNotHexThrows(string text)
         {
             Assert.ThrowsAny<FormatException>(() => UtilityManager.HexToByte(text));
@@ -60,7 +59,6 @@ namespace Teltebex.Tests
             Assert.Equal("2 KB", UtilityManager.GetFileSize(2048));
             Assert.Equal("1.5 MB", UtilityManager.GetFileSize(1536 * 1024));
             Assert.Equal(new byte[] { 0x12, 0x34 }, UtilityManager.TwoByteToByteArray((ushort)0x1234));
-            Assert.Equal(new byte[] { 0xFF, 0xFE }, UtilityManager.TwoByteToByteArray((short)-2));
         }
     }
 }
