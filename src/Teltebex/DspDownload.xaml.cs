@@ -303,7 +303,9 @@ namespace Teltebex
                                     SendDownloadStartData();
                                     break;
                                 case "DataState":
+                                    downloadManager.currentPacketNumber--;
                                     SendDownloadActualData(downloadManager.currentPacketNumber);
+                                    downloadManager.currentPacketNumber++;
                                     break;
                                 case "FinalState":
                                     SendDownloadFinalData();
@@ -314,6 +316,7 @@ namespace Teltebex
                         {
                             MessageBox.Show("Error Code: " + downloadManager.GetErrorCode()+ " " + downloadManager._state.GetType().Name);
                             btnFileOpen.IsEnabled = true;
+                            downloadManager = new DownloadManager();
 
                             if (this.mainWindow.debug != null)
                             {
@@ -328,6 +331,7 @@ namespace Teltebex
                     else
                     {
                         downloadManager.tryCount = 0;
+                        downloadManager.errorCode = 0;
                         switch (downloadManager._state.GetType().Name)
                         {
                             case "DataState":
