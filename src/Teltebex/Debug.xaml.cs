@@ -121,7 +121,7 @@ namespace Teltebex
                         if (len > data.Length)
                         {
 
-                            txtRecvData.Text.Substring(data.Length);
+                            txtRecvData.Text = txtRecvData.Text.Substring(data.Length);
                         }
                         else
                         {

@@ -73,7 +73,7 @@ namespace Teltebex
                     tbFileName.Text = UtilityManager.SplitFileName(openFileDlg.FileName);
                     FileInfo fileInfo = new FileInfo(openFileDlg.FileName);
 
-                    using (BinaryReader br = new BinaryReader(File.Open(openFileDlg.FileName, FileMode.Open)))
+                    using (BinaryReader br = new BinaryReader(File.Open(openFileDlg.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                     {
                         downloadManager.binaryDatas = br.ReadBytes((Int32) br.BaseStream.Length);
                         if (downloadManager.binaryDatas.Length % 2048 == 0)
@@ -108,6 +108,11 @@ namespace Teltebex
             catch (Exception exception)
             {
                 Console.Write(exception);
+                tbFileName.Text = "";
+                tbFileSize.Text = "";
+                tbFileFrame.Text = "";
+                btnDownloadStart.IsEnabled = false;
+                MessageBox.Show("Error: File Open Failed (" + exception.Message + ")");
             }
         }
 
@@ -368,6 +373,21 @@ namespace Teltebex
                                 Close();
                                 break;
                         }
+                    }
+                }
+                else
+                {
+                    MessageBox.Show("통신 연결을 확인해주세요.");
+                    btnFileOpen.IsEnabled = true;
+                    downloadManager = new DownloadManager();
+
+                    if (this.mainWindow.debug != null)
+                    {
+                        this.mainWindow.debug.Resume();
+                    }
+                    else
+                    {
+                        this.mainWindow.repeatEnable = true;
                     }
                 }
             }));

@@ -207,6 +207,7 @@ namespace Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: Host Board Set Failed (" + ex.Message + ")");
             }
         }
 

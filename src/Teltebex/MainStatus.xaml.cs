@@ -232,6 +232,7 @@ namespace Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: Service Band Set Failed (" + ex.Message + ")");
             }
         }
 

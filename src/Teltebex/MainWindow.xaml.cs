@@ -146,6 +146,7 @@ namespace Teltebex
             catch (Exception error)
             {
                 Console.Write(error);
+                MessageBox.Show("Error: Reset Failed (" + error.Message + ")");
             }
         }
 
@@ -492,6 +493,7 @@ namespace Teltebex
             catch (Exception error)
             {
                 Console.Write(error);
+                MessageBox.Show("Error: Serial Number Write Failed (" + error.Message + ")");
             }
         }
         #endregion

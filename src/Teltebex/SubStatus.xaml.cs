@@ -182,6 +182,7 @@ namespace Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: Factory Reset Failed (" + ex.Message + ")");
             }
         }
 

@@ -39,6 +39,7 @@ namespace Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: File Save Failed (" + ex.Message + ")");
             }
         }
 
@@ -51,6 +52,7 @@ namespace Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: File Save Failed (" + ex.Message + ")");
             }
         }
 
@@ -84,12 +86,13 @@ namespace Teltebex
         {
             try
             {
-                tempTableLists = LoadCsvFile();
+                tempTableLists = LoadCsvFile() ?? tempTableLists;
                 lvTemp.ItemsSource = tempTableLists;
             }
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: File Load Failed (" + ex.Message + ")");
             }
         }
 
@@ -97,12 +100,13 @@ namespace Teltebex
         {
             try
             {
-                powerTableLists = LoadCsvFile();
+                powerTableLists = LoadCsvFile() ?? powerTableLists;
                 lvPower.ItemsSource = powerTableLists;
             }
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: File Load Failed (" + ex.Message + ")");
             }
         }
 
@@ -249,7 +253,7 @@ namespace Teltebex
                 case 0:
                     return (byte)0x01;
                 case 1:
-                    return (byte)0x01;
+                    return (byte)0x02;
                 default:
                     return (byte)0xff;
             }
@@ -366,7 +370,11 @@ namespace Teltebex
             try
             {
                 double value = double.Parse(txtPowerTableValue.Text);
-                if (value <= 0)
+                if (value >= 65535)
+                {
+                    powerTableLists[lvPower.SelectedIndex].Value = 65535;
+                }
+                else if (value <= 0)
                 {
                     powerTableLists[lvPower.SelectedIndex].Value = 0;
                 }
@@ -400,18 +408,23 @@ namespace Teltebex
 
             if (openFileDialog.ShowDialog() == true)
             {
-                StreamReader streamReader =
-                    new StreamReader(openFileDialog.FileName, Encoding.GetEncoding("euc-kr"));
-                while (!streamReader.EndOfStream)
+                using (StreamReader streamReader =
+                    new StreamReader(openFileDialog.FileName, Encoding.GetEncoding("euc-kr")))
                 {
-                    string[] line = streamReader.ReadLine().Split(',');
-                    tableLists.Add(new TableList()
+                    while (!streamReader.EndOfStream)
                     {
-                        Name = line[0],
-                        Value = double.Parse(line[1])
-                    });
+                        string[] line = streamReader.ReadLine().Split(',');
+                        tableLists.Add(new TableList()
+                        {
+                            Name = line[0],
+                            Value = double.Parse(line[1])
+                        });
+                    }
                 }
-                streamReader.Dispose();
+            }
+            else
+            {
+                return null;
             }
 
             return tableLists;
