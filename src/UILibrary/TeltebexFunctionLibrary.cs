@@ -34,7 +34,7 @@ namespace UILibrary.Teltebex
         {
             int bits = 8 * length;
             long minimum = signed ? -(1L << (bits - 1)) : 0;
-            long maximum = signed ? (1L << (bits - 1)) - 1 : (1L << bits) - 1;
+            long maximum = signed ? (1L << (bits - 1)) - 1 : (1L << Math.Min(bits, 63)) - 1;
             long number = (long)Math.Round(value * multiply, MidpointRounding.AwayFromZero);
             number = Math.Max(minimum, Math.Min(maximum, number));
 

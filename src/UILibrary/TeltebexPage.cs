@@ -201,6 +201,7 @@ namespace UILibrary.Teltebex
             catch (Exception ex)
             {
                 Console.Write(ex);
+                MessageBox.Show("Error: Set Failed (" + ex.Message + ")");
             }
         }
     }
