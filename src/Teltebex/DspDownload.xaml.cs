@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Communication;
+using Communication.IR1;
 using UILibrary;
 using Utility;
 using Timer = System.Timers.Timer;
@@ -203,8 +204,8 @@ namespace Teltebex
 
             TeltebexPacket packet = new TeltebexPacket()
             {
-                id = 0x02,
-                path = 0,
+                id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
+                path = (byte)PATH_ID.None,
                 command = 0x80,
                 subCommand = 0x00,
                 payload = new[] { downloadManager.serviceCode, tempPacketNumber[0], tempPacketNumber[1] },
@@ -242,8 +243,8 @@ namespace Teltebex
 
             TeltebexPacket packet = new TeltebexPacket()
             {
-                id = 0x02,
-                path = 0,
+                id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
+                path = (byte)PATH_ID.None,
                 command = 0x80,
                 subCommand = 0x01,
                 payload = dataList.ToArray(),
@@ -268,8 +269,8 @@ namespace Teltebex
 
             TeltebexPacket packet = new TeltebexPacket()
             {
-                id = 0x02,
-                path = 0,
+                id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
+                path = (byte)PATH_ID.None,
                 command = 0x80,
                 subCommand = 0x02,
                 payload = dataList.ToArray(),
@@ -298,7 +299,7 @@ namespace Teltebex
                 
                 if (this.mainWindow.teltebexCommunication.IsConnected())
                 {
-                    if (downloadManager.errorCode != 1)
+                    if (downloadManager.errorCode != DownloadManager.ACCEPTED)
                     {
                         if (downloadManager.tryCount <= 10)
                         {

@@ -132,7 +132,7 @@ namespace Teltebex
                 {
                     TeltebexPacket packet = new TeltebexPacket()
                     {
-                        id = (byte)0x02,
+                        id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                         path = (byte)0xFF,
                         command = (byte)0x17,
                         subCommand = (byte)0x00,
@@ -480,9 +480,9 @@ namespace Teltebex
 
                 TeltebexPacket packet = new TeltebexPacket()
                 {
-                    id = (byte)0x02,
-                    path = (byte)0x00,
-                    command = (byte)0x02,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
+                    path = (byte)PATH_ID.None,
+                    command = (byte)PACKET_COMMAND.SET,
                     subCommand = (byte)0x21,
                     payload = arraySerialNumber
                 };
@@ -731,19 +731,19 @@ namespace Teltebex
                         if (this.btnMain.IsEnabled == false)
                         {
                             readCommand = (byte)0x01;
-                            readId = (byte)0x02;
+                            readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
                             testContinue = true;
                         }
                         else if (this.btnSub.IsEnabled == false)
                         {
                             readCommand = (byte)0x16;
-                            readId = (byte)0x02;
+                            readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
                             testContinue = true;
                         }
                         else if (this.btnHost.IsEnabled == false)
                         {
                             readCommand = (byte)0x01;
-                            readId = (byte)0xF0;
+                            readId = (byte)Constants.PacketId.HostBoardId;
                             testContinue = true;
                         }
                         else if (this.btnAmp.IsEnabled == false)
@@ -766,7 +766,7 @@ namespace Teltebex
                             TeltebexPacket packet = new TeltebexPacket()
                             {
                                 id = readId,
-                                path = (byte)0x00,
+                                path = (byte)PATH_ID.None,
                                 command = readCommand,
                                 subCommand = (byte)0x00,
                                 payload = new byte[1]

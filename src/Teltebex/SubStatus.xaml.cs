@@ -168,7 +168,7 @@ namespace Teltebex
 
                     TeltebexPacket teltebexPacket = new TeltebexPacket
                     {
-                        id = 2,
+                        id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                         path = 0xFF,
                         command = 0x19,
                         subCommand = 0x00,
@@ -192,9 +192,9 @@ namespace Teltebex
             {
                 TeltebexPacket teltebexPacket = new TeltebexPacket
                 {
-                    id = 2,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                     path = 0x13,
-                    command = 0x09,
+                    command = SUB_SET_COMMAND,
                     subCommand = 0x20,
                     payload = new byte[] { 0x54 }
                 };
@@ -213,9 +213,9 @@ namespace Teltebex
             {
                 TeltebexPacket teltebexPacket = new TeltebexPacket
                 {
-                    id = 2,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                     path = 0x14,
-                    command = 0x09,
+                    command = SUB_SET_COMMAND,
                     subCommand = 0x20,
                     payload = new byte[] { 0x54 }
                 };
@@ -252,9 +252,9 @@ namespace Teltebex
 
                 TeltebexPacket teltebexPacket = new TeltebexPacket
                 {
-                    id = 2,
-                    path = 0x00,
-                    command = 0x09,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
+                    path = (byte)PATH_ID.None,
+                    command = SUB_SET_COMMAND,
                     subCommand = 0x17,
                     payload = new byte[] { payload }
                 };

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.IO;
 using System.Windows;
 using System.Linq;
+using Communication.IR1;
 
 namespace Teltebex
 {
@@ -188,7 +189,7 @@ namespace Teltebex
 
             Communication.TeltebexPacket teltebexPacket = new Communication.TeltebexPacket()
             {
-                id = 0x02,
+                id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                 path = path,
                 command = 0x0a,
                 subCommand = 0x00,
@@ -219,7 +220,7 @@ namespace Teltebex
 
                 Communication.TeltebexPacket teltebexPacket = new Communication.TeltebexPacket()
                 {
-                    id = 0x02,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                     path = path,
                     command = 0x0b,
                     subCommand = 0x00,
@@ -283,7 +284,7 @@ namespace Teltebex
 
             Communication.TeltebexPacket teltebexPacket = new Communication.TeltebexPacket()
             {
-                id = 0x02,
+                id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                 path = path,
                 command = 0x0a,
                 subCommand = subCommand,
@@ -316,7 +317,7 @@ namespace Teltebex
 
                 Communication.TeltebexPacket teltebexPacket = new Communication.TeltebexPacket()
                 {
-                    id = 0x02,
+                    id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                     path = path,
                     command = 0x0b,
                     subCommand = subCommand,
