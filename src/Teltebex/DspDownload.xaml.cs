@@ -221,7 +221,7 @@ namespace Teltebex
         {
             Byte[] tempPacketNumber = UtilityManager.TwoByteToByteArray(downloadManager.currentPacketNumber);
             Byte[] totalPacketNumber = UtilityManager.TwoByteToByteArray(downloadManager.totalPacketNumber);
-            pbDownloadProgress.Value = ((double)(downloadManager.currentPacketNumber + 1) / (double)(totalPacketNumber[0] * 256 + totalPacketNumber[1])) * 100;
+            pbDownloadProgress.Value = ((double)(downloadManager.currentPacketNumber + 1) / (totalPacketNumber[0] * 256 + totalPacketNumber[1])) * 100;
             tbFrameCount.Text = (downloadManager.currentPacketNumber + 1).ToString();
 
             List<byte> dataList = new List<byte> { tempPacketNumber[0], tempPacketNumber[1] };

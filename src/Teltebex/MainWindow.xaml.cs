@@ -133,9 +133,9 @@ namespace Teltebex
                     TeltebexPacket packet = new TeltebexPacket()
                     {
                         id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
-                        path = (byte)0xFF,
-                        command = (byte)0x17,
-                        subCommand = (byte)0x00,
+                        path = 0xFF,
+                        command = 0x17,
+                        subCommand = 0x00,
                         payload = new byte[] { 0x01 }
                     };
                     byte[] dataFrame = packet.Serialize();
@@ -471,7 +471,7 @@ namespace Teltebex
 
                     for (int i = arraySerialNumber.Length; i < 13; i++)
                     {
-                        temp.Add((byte)0x00);
+                        temp.Add(0x00);
                     }
 
                     arraySerialNumber = new byte[13];
@@ -483,7 +483,7 @@ namespace Teltebex
                     id = (byte)COMMUNICATION_ID.LIBRARY_PACKET,
                     path = (byte)PATH_ID.None,
                     command = (byte)PACKET_COMMAND.SET,
-                    subCommand = (byte)0x21,
+                    subCommand = 0x21,
                     payload = arraySerialNumber
                 };
                 byte[] dataFrame = packet.Serialize();
@@ -730,19 +730,19 @@ namespace Teltebex
 
                         if (this.btnMain.IsEnabled == false)
                         {
-                            readCommand = (byte)0x01;
+                            readCommand = 0x01;
                             readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
                             testContinue = true;
                         }
                         else if (this.btnSub.IsEnabled == false)
                         {
-                            readCommand = (byte)0x16;
+                            readCommand = 0x16;
                             readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
                             testContinue = true;
                         }
                         else if (this.btnHost.IsEnabled == false)
                         {
-                            readCommand = (byte)0x01;
+                            readCommand = 0x01;
                             readId = (byte)Constants.PacketId.HostBoardId;
                             testContinue = true;
                         }
@@ -768,7 +768,7 @@ namespace Teltebex
                                 id = readId,
                                 path = (byte)PATH_ID.None,
                                 command = readCommand,
-                                subCommand = (byte)0x00,
+                                subCommand = 0x00,
                                 payload = new byte[1]
                             };
 

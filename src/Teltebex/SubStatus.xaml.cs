@@ -127,8 +127,8 @@ namespace Teltebex
             RxFunctionLibrary.GetTextBoxNumeric(txtUlHpaOutputPower, packet.ulHpaOutputPwr, 10);
             RxFunctionLibrary.GetNumeric(txtDlHpaPowerOffset, (short)packet.dlHpaOutputPwrOffset, 10);
             RxFunctionLibrary.GetNumeric(txtUlHpaPowerOffset, (short)packet.ulHpaOutputPwrOffset, 10);
-            RxFunctionLibrary.GetNumeric(txt1900DlOutDelay, (uint)packet.dlOutputDelay1900M);
-            RxFunctionLibrary.GetNumeric(txt1900UlOutDelay, (uint)packet.ulOutputDelay1900M);
+            RxFunctionLibrary.GetNumeric(txt1900DlOutDelay, packet.dlOutputDelay1900M);
+            RxFunctionLibrary.GetNumeric(txt1900UlOutDelay, packet.ulOutputDelay1900M);
             RxFunctionLibrary.GetToggleData(toggleShutdownDelayValue, packet.shutdownDelayValue);
             RxFunctionLibrary.GetModelSelect(cboModelSelect, packet.modelSelect);
             RxFunctionLibrary.GetTextBoxNumeric(txtDspTemp, packet.dspTemp, 10);

@@ -154,15 +154,15 @@ namespace Teltebex
             switch (index)
             {
                 case 0:
-                    return (byte)0x01;
+                    return 0x01;
                 case 1:
-                    return (byte)0x05;
+                    return 0x05;
                 case 2:
-                    return (byte)0x02;
+                    return 0x02;
                 case 3:
-                    return (byte)0x06;
+                    return 0x06;
                 default:
-                    return (byte)0xff;
+                    return 0xff;
             }
         }
 
@@ -241,9 +241,9 @@ namespace Teltebex
             {
                 case 0:
                 case 1:
-                    return (byte)0x00;
+                    return 0x00;
                 default:
-                    return (byte)0xff;
+                    return 0xff;
             }
         }
 
@@ -252,11 +252,11 @@ namespace Teltebex
             switch (index)
             {
                 case 0:
-                    return (byte)0x01;
+                    return 0x01;
                 case 1:
-                    return (byte)0x02;
+                    return 0x02;
                 default:
-                    return (byte)0xff;
+                    return 0xff;
             }
         }
 
