@@ -220,8 +220,7 @@ namespace Teltebex
         private void SendDownloadActualData(Int16 index)
         {
             Byte[] tempPacketNumber = UtilityManager.TwoByteToByteArray(downloadManager.currentPacketNumber);
-            Byte[] totalPacketNumber = UtilityManager.TwoByteToByteArray(downloadManager.totalPacketNumber);
-            pbDownloadProgress.Value = ((double)(downloadManager.currentPacketNumber + 1) / (totalPacketNumber[0] * 256 + totalPacketNumber[1])) * 100;
+            pbDownloadProgress.Value = ((double)(downloadManager.currentPacketNumber + 1) / downloadManager.totalPacketNumber) * 100;
             tbFrameCount.Text = (downloadManager.currentPacketNumber + 1).ToString();
 
             List<byte> dataList = new List<byte> { tempPacketNumber[0], tempPacketNumber[1] };
@@ -341,8 +340,7 @@ namespace Teltebex
                         switch (downloadManager._state.GetType().Name)
                         {
                             case "DataState":
-                                Byte[] totalPacketNumber = UtilityManager.TwoByteToByteArray(downloadManager.totalPacketNumber);
-                                if (downloadManager.currentPacketNumber == (totalPacketNumber[0] * 256 + totalPacketNumber[1]))
+                                if (downloadManager.currentPacketNumber == downloadManager.totalPacketNumber)
                                 {
                                     SendDownloadFinalData();
                                 }

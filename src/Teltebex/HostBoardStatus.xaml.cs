@@ -115,8 +115,6 @@ namespace Teltebex
 
         public List<byte> MakePayload(List<byte> payload)
         {
-            List<byte> payloads = payload;
-
             foreach (string str in changedItems)
             {
                 if (aids.ContainsKey(str))
@@ -128,19 +126,19 @@ namespace Teltebex
 
                     //combine into payload
                     int tmp = item.value.Count;
-                    payloads.AddRange(AidBuilder.Seriallize(item));
+                    payload.AddRange(AidBuilder.Seriallize(item));
 
                     if (tmp < item.length)
                     {
                         for (int i = tmp; i < item.length; i++)
                         {
-                            payloads.Add(0);
+                            payload.Add(0);
                         }
                     }
 
                 }
             }
-            return payloads;
+            return payload;
         }
 
         public override void EnableCtrl(bool flag)

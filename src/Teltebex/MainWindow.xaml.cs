@@ -474,7 +474,6 @@ namespace Teltebex
                         temp.Add(0x00);
                     }
 
-                    arraySerialNumber = new byte[13];
                     arraySerialNumber = temp.ToArray();
                 }
 
