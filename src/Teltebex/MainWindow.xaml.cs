@@ -719,7 +719,7 @@ namespace Teltebex
                     break;
                 }
 
-                bool testContinue = true;
+                bool sendRequest = true;
 
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                     new Action(() =>
@@ -731,36 +731,36 @@ namespace Teltebex
                         {
                             readCommand = 0x01;
                             readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
-                            testContinue = true;
+                            sendRequest = true;
                         }
                         else if (this.btnSub.IsEnabled == false)
                         {
                             readCommand = 0x16;
                             readId = (byte)COMMUNICATION_ID.LIBRARY_PACKET;
-                            testContinue = true;
+                            sendRequest = true;
                         }
                         else if (this.btnHost.IsEnabled == false)
                         {
                             readCommand = 0x01;
                             readId = (byte)Constants.PacketId.HostBoardId;
-                            testContinue = true;
+                            sendRequest = true;
                         }
                         else if (this.btnAmp.IsEnabled == false)
                         {
                             // AMP DSP Not support
-                            testContinue = true;
+                            sendRequest = true;
                         }
                         else if (this.btnTable.IsEnabled == false)
                         {
                             // Nothing
-                            testContinue = false;
+                            sendRequest = false;
                         }
                         else
                         {
-                            testContinue = false;
+                            sendRequest = false;
                         }
 
-                        if (testContinue == true)
+                        if (sendRequest == true)
                         {
                             TeltebexPacket packet = new TeltebexPacket()
                             {
